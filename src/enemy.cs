@@ -101,7 +101,7 @@ public class enemy : MonoBehaviour {
 			}
 			if (!throughWall2)
 			{
-				if (secondOffset >= 1)
+				if (secondOffset > 1)
 				{
 					secondOffset -= 1;
 					rayPoint2 += new Vector3(0 ,(vec.y > 0)? 1 : -1);

@@ -14,6 +14,11 @@ public class theAllSeeingScript : MonoBehaviour {
 		DontDestroyOnLoad(transform.gameObject);
 	}
 
+	void Start ()
+	{
+		initializeStats ();
+	}
+
 	// Update is called once per frame
 	void Update () {
 		// These rules run every frame. Karma 0 sets health to 1 and gives a full hit boost with
