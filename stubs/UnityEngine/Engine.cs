@@ -94,7 +94,6 @@ namespace UnityEngine {
 		public static void print(object message) => Console.Error.WriteLine(message);
 	}
 
-	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ExecuteInEditModeAttribute : Attribute { }
 
 	public class TextMesh : Component {
@@ -199,12 +198,11 @@ namespace UnityEngine {
 						c.started = true;
 						Call(c, "Start");
 					}
-			foreach (var name in new[] { "Update", "OnDrawGizmos" }) {
-				Gizmos.drawn.Clear();
+			Gizmos.drawn.Clear();
+			foreach (var name in new[] { "Update", "OnDrawGizmos" })
 				foreach (var g in scene)
 					foreach (var c in g.components.ToArray())
 						if (g.activeSelf && c.started) Call(c, name);
-			}
 			var colliders = Object.FindObjectsOfType<Collider>();
 			var now = new HashSet<(Collider, Collider)>();
 			foreach (var a in colliders)
