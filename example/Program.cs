@@ -78,8 +78,9 @@ public static class Floor {
 		panel.arrow = new GameObject("arrow").AddComponent<RectTransform>();
 		panel.options = effects.Select((effect, row) => {
 			var option = new GameObject(actions[effect]);
-			option.AddComponent<attackText>().attackName = actions[effect];
-			option.GetComponent<attackText>().effect = effect;
+			var text = option.AddComponent<attackText>();
+			text.attackName = actions[effect];
+			text.effect = effect;
 			var place = option.AddComponent<RectTransform>();
 			place.position = new Vector3(0, -row);
 			return place;
