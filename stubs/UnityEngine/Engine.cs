@@ -125,8 +125,9 @@ namespace UnityEngine {
 						if (Math.Abs(o) >= .5f) far = -1;
 						continue;
 					}
-					near = Math.Max(near, Math.Min((-.5f - o) / d, (.5f - o) / d));
-					far = Math.Min(far, Math.Max((-.5f - o) / d, (.5f - o) / d));
+					float enter = (-.5f - o) / d, leave = (.5f - o) / d;
+					near = Math.Max(near, Math.Min(enter, leave));
+					far = Math.Min(far, Math.Max(enter, leave));
 				}
 				if (near <= far && near < best) {
 					best = near;
