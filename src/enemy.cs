@@ -101,7 +101,7 @@ public class enemy : MonoBehaviour {
 			}
 			if (!throughWall2)
 			{
-				if (secondOffset > 1)
+				if (secondOffset >= 1)
 				{
 					secondOffset -= 1;
 					rayPoint2 += new Vector3(0 ,(vec.y > 0)? 1 : -1);
@@ -198,14 +198,14 @@ public class enemy : MonoBehaviour {
 		return true;
 	}
 
-	public void takeDamage (int amount)
+	public void takeDamage (int amount, bool crit = false)
 	{
 		health -= amount;
 		// The hit marker is spawned one unit toward the camera so that it draws in front of the
 		// enemy.
 		GameObject temp = (GameObject)Instantiate(hitMark, transform.position + Vector3.back, Quaternion.identity);
 		temp.GetComponent<hitIndication>().damage = amount;
-		temp.GetComponent<hitIndication>().crit = true;
+		temp.GetComponent<hitIndication>().crit = crit;
 		temp.GetComponent<hitIndication>().textColor = new Color32(90,220,226,255);
 		if (health <= 0) {
 			die ();
@@ -269,7 +269,7 @@ public class enemy : MonoBehaviour {
 			}
 			if (!throughWall2)
 			{
-				if (secondOffset > 1)
+				if (secondOffset >= 1)
 				{
 					secondOffset -= 1;
 					rayPoint2 += new Vector3(0 ,(vec.y > 0)? 1 : -1);

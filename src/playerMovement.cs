@@ -13,6 +13,7 @@ public class playerMovement : MonoBehaviour {
 	public GameObject altarPanel;
 	GameObject enemyCursor;
 	int enemyIndex;
+	int selectFrame;
 	public GameObject hitMark;
 	public theAllSeeingScript gods;
 
@@ -77,7 +78,8 @@ public class playerMovement : MonoBehaviour {
 			// Follows the chosen enemy each frame. If that enemy was destroyed, the slot reads as
 			// null and this line fails.
 			enemyCursor.transform.position = nearEnemies[enemyIndex].transform.position;
-			if (Input.GetKeyDown(KeyCode.Return))
+			// The Return that opened the selection is not a strike, even if the panel updated first.
+			if (Input.GetKeyDown(KeyCode.Return) && Time.frameCount != selectFrame)
 			{
 				hit ();
 				enemySelect = false;
@@ -264,6 +266,7 @@ public class playerMovement : MonoBehaviour {
 		}
 		enemyCursor = Instantiate(cursorPrefab, nearEnemies[enemyIndex].transform.position, Quaternion.identity) as GameObject;
 		enemySelect = true;
+		selectFrame = Time.frameCount;
 	}
 
 	public void hit () 
@@ -275,7 +278,7 @@ public class playerMovement : MonoBehaviour {
 		if (roll < gods.luck + gods.luckBoost) {
 			if (roll > 70)
 			{
-				nearEnemies[enemyIndex].GetComponent<enemy>().takeDamage(gods.attack * 2);
+				nearEnemies[enemyIndex].GetComponent<enemy>().takeDamage(gods.attack * 2, true);
 			}
 			else
 			{

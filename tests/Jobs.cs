@@ -69,7 +69,7 @@ public class Jobs {
 
 	[Fact]
 	public void EnemySightStopsAtWallsAndGizmosDrawTheSameRays() {
-		Play("#####", "##P.#", "#E..#", "#####");
+		Play("#####", "#.P.#", "#E#.#", "#####");	// only the second ray, up first, gets through
 		Assert.Equal(Color.green, Gizmos.color);
 		Assert.Contains(new Vector3(2, -1), Gizmos.drawn);
 		Play("#######", "#P.#E.#", "#######");
@@ -99,7 +99,13 @@ public class Jobs {
 
 	[Fact]
 	public void AttackPicksAnEnemyAndStrikesIt() {
-		Play("####", "#PE#", "####");
+		Engine.Reset();
+		Floor.Build(new[] { "####", "#PE#", "####" }, "next");
+		// A copy of the player takes its place last, so the panels update before it, as Unity's order allows.
+		var first = GameObject.Find("Player");
+		Object.Instantiate(first, first.transform.position, Quaternion.identity);
+		first.SetActive(false);
+		Engine.Frame();
 		gods.luckBoost = 100;
 		Keys(D, Return, Escape);
 		Assert.True(player.fightPanel.activeSelf);
@@ -264,7 +270,7 @@ public class Jobs {
 	[Fact]
 	public void HitMarkersShowTheirDamageDriftUpAndGoAfter60Frames() {
 		Play("####", "#PE#", "####");
-		enemies[0].takeDamage(1);
+		enemies[0].takeDamage(1, true);
 		player.takeDamage(2);
 		Engine.Frame();
 		var marks = Object.FindObjectsOfType<TextMesh>();

@@ -140,6 +140,7 @@ namespace UnityEngine {
 
 	public static class Time {
 		public static float time { get; internal set; }
+		public static int frameCount { get; internal set; }
 	}
 
 	public enum KeyCode { W, A, S, D, Return, Escape }
@@ -222,6 +223,7 @@ namespace UnityEngine {
 				loadScene?.Invoke(name);
 			}
 			Time.time += 1 / 60f;
+			Time.frameCount++;
 			Input.pressed.Clear();
 		}
 
