@@ -64,11 +64,9 @@ public class enemy : MonoBehaviour {
 		float slopeOffset = 0;
 		float secondOffset = 1;
 		float slope;
-		float secondSlope;
 		bool throughWall1 = false;
 		bool throughWall2 = false;
-		slope = vec.x/vec.y;
-		secondSlope = vec.y/vec.x;
+		slope = vec.y/vec.x;
 		// When the player is almost straight above or below, the second ray starts with a large
 		// offset, so it steps vertically for the whole scan.
 		if (Mathf.Abs(vec.x) <= .01f)
@@ -95,7 +93,7 @@ public class enemy : MonoBehaviour {
 				else
 				{
 				
-					slopeOffset += Mathf.Abs(secondSlope);
+					slopeOffset += Mathf.Abs(slope);
 					rayPoint1 += new Vector3((vec.x > 0)? 1 : -1 , 0);
 				}
 			}
@@ -108,7 +106,7 @@ public class enemy : MonoBehaviour {
 				}
 				else 
 				{
-					secondOffset += Mathf.Abs(secondSlope);
+					secondOffset += Mathf.Abs(slope);
 					rayPoint2 += new Vector3((vec.x > 0)? 1 : -1 , 0);
 				}
 			}
