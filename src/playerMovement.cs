@@ -126,11 +126,9 @@ public class playerMovement : MonoBehaviour {
 			}
 		}
 		transform.position = Vector3.Lerp(transform.position, target, 0.2f);
-		Vector3 thisTransform;
-		thisTransform = transform.position;
 		// A step counts as done once both axes are within 0.05 of the target; only then does input
 		// resume.
-		if (Mathf.Abs(thisTransform.x - target.x) < .05f)
+		if (Mathf.Abs(transform.position.x - target.x) < .05f)
 		{
 			if (Mathf.Abs(transform.position.y - target.y) < .05f)
 			{
