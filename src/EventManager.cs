@@ -15,7 +15,7 @@ public class EventManager : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if (Input.GetKeyDown(KeyCode.W) && Input.GetKeyDown(KeyCode.W)) 
+		if (Input.GetKeyDown(KeyCode.W))
 		{
 			turn();
 		}
