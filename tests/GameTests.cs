@@ -6,8 +6,8 @@ using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each job of shared/JOBS.md played through the example's floor builder, keys and frames.
-public class Jobs {
+// The game played through the example's floor builder, keys and frames.
+public class GameTests {
 	static string loaded;
 	static theAllSeeingScript gods => GameObject.Find("theRNGgods").GetComponent<theAllSeeingScript>();
 	static playerMovement player => GameObject.Find("Player").GetComponent<playerMovement>();
